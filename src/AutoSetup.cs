@@ -13,6 +13,7 @@ namespace UStreamAddIn
     using XSplit.ControlLibrary;
 
     using ApiBase;
+    using Utils = SplitMediaLabs.Xsplit.AddinFramework.Utils;
 
     using BandwidthTestStage = SplitMediaLabs.Xsplit.AddinFramework.BandwidthTester.TestStage;
 

@@ -14,6 +14,7 @@ using SplitMediaLabs.Xsplit.AddinFramework.Classes;
 using UStreamAddIn.ApiBase;
 using XSplit.ControlLibrary;
 using SplitMediaLabs.StreamingSdk;
+using Utils = SplitMediaLabs.Xsplit.AddinFramework.Utils;
 
 namespace UStreamAddIn
 {
