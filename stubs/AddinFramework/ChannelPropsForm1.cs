@@ -128,8 +128,8 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
         }
 
         /// <summary>
-        /// Fills the channel list and the ingest list from the stream authority while fetchChannels
-        /// is set.
+        /// Fills the channel list and the ingest list (the targets' addresses without their query)
+        /// from the stream authority while fetchChannels is set.
         /// </summary>
         protected void FetchChannels()
         {
@@ -142,7 +142,7 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
                 cboStreamChannel.Items.AddRange(channels.Keys.ToArray<object>());
 
             var ingests = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(GetLocalizedText("lblAutoIngestName", "Auto"), "") };
-            ingests.AddRange(StreamAuth.GetRtmpTargets().Where(t => !String.IsNullOrEmpty(t.Value)));
+            ingests.AddRange(StreamAuth.GetRtmpTargets().Where(t => t.Value.Length > 0).Select(t => new KeyValuePair<string, string>(t.Key, t.Value.Split('?')[0])));
             cboIngest.DataSource = ingests;
         }
 
