@@ -144,6 +144,7 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
             var ingests = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(GetLocalizedText("lblAutoIngestName", "Auto"), "") };
             ingests.AddRange(StreamAuth.GetRtmpTargets().Where(t => t.Value.Length > 0).Select(t => new KeyValuePair<string, string>(t.Key, t.Value.Split('?')[0])));
             cboIngest.DataSource = ingests;
+            cboIngest.SelectedValue = Channel.PreferredRtmpUrl ?? "";
         }
 
         protected virtual bool OnBeforeValidate()

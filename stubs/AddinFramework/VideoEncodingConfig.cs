@@ -163,6 +163,8 @@ namespace SplitMediaLabs.Xsplit.AddinFramework.Classes
             this.panel1.Controls.Add(this.pnlDefault);
             this.panel1.Dock = DockStyle.Fill;
             this.Controls.Add(this.panel1);
+            this.BackColor = Color.FromArgb(33, 33, 33);
+            this.ForeColor = Color.WhiteSmoke;
             this.AcceptButton = this.btnOK;
             this.CancelButton = this.btnCancel;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
