@@ -18,37 +18,24 @@ namespace UStreamAddIn.Tests
         [Fact]
         public void SetupWizardAddsAChannel()
         {
-            Environment.SetEnvironmentVariable("HOST_UPLOAD_KBPS", "1000");
             var host = new AddinHost();
-            UStreamProps props = null;
-            try
-            {
-                Host.Run(() =>
+            var props = Host.AddWithWizard(host, "1000",
+                Host.On<AutoSetup>(wizard => Host.Click(Host.Get<Button>(wizard, "btnAuth"))),
+                Host.SignIn("alice", "alice-pass"),
+                Host.On<AutoSetup>(wizard =>
                 {
-                    host.MainForm = new Form();
-                    props = new UStreamProps(new ChannelPropsArgs { ShowWizardOnLoad = true, AddinHost = host, Channel = new Channel() });
-                },
-                    Host.On<AutoSetup>(wizard => Host.Click(Host.Get<Button>(wizard, "btnAuth"))),
-                    Host.SignIn("alice", "alice-pass"),
-                    Host.On<AutoSetup>(wizard =>
-                    {
-                        if (!Host.Get<Button>(wizard, "btnRedoTest").Visible)
-                            return false;
-                        var rows = Host.Get<ListView>(wizard, "lvwResolutions").Items.Cast<ListViewItem>();
-                        Assert.Equal(new[] { "/", "/", "X", "X" }, rows.Select(row => row.SubItems[1].Text));
-                        Assert.Equal(new[] { "/", "/", "/", "/" }, rows.Select(row => row.SubItems[2].Text));
-                        Assert.Equal("480p", rows.Single(row => row.Selected).Text);
-                        Assert.Equal(String.Format(Host.Text("fmtAutoBitrateResult"), 900), Host.Get<LinkLabel>(wizard, "lnkAutoBitrateResult").Text);
-                        Assert.Equal(String.Format(Host.Text("fmtAutoIngestAfter"), "Default"), Host.Get<LinkLabel>(wizard, "lnkAutoIngestResult").Text);
-                        Host.Click(Host.Get<Button>(wizard, "btnNext"));
-                        return true;
-                    }),
-                    Host.Answer(String.Format(Host.Text("msgConfirmMixerResFpsAdjustment"), "480p"), DialogResult.Yes));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("HOST_UPLOAD_KBPS", null);
-            }
+                    if (!Host.Get<Button>(wizard, "btnRedoTest").Visible)
+                        return false;
+                    var rows = Host.Get<ListView>(wizard, "lvwResolutions").Items.Cast<ListViewItem>();
+                    Assert.Equal(new[] { "/", "/", "X", "X" }, rows.Select(row => row.SubItems[1].Text));
+                    Assert.Equal(new[] { "/", "/", "/", "/" }, rows.Select(row => row.SubItems[2].Text));
+                    Assert.Equal("480p", rows.Single(row => row.Selected).Text);
+                    Assert.Equal(String.Format(Host.Text("fmtAutoBitrateResult"), 900), Host.Get<LinkLabel>(wizard, "lnkAutoBitrateResult").Text);
+                    Assert.Equal(String.Format(Host.Text("fmtAutoIngestAfter"), "Default"), Host.Get<LinkLabel>(wizard, "lnkAutoIngestResult").Text);
+                    Host.Click(Host.Get<Button>(wizard, "btnNext"));
+                    return true;
+                }),
+                Host.Answer(String.Format(Host.Text("msgConfirmMixerResFpsAdjustment"), "480p"), DialogResult.Yes));
 
             var channel = props.Channel;
             Assert.Equal("UStream - Alice Main", channel.Name);

@@ -35,22 +35,13 @@ namespace UStreamAddIn.Tests
         [Fact]
         public void SignedOutFormRefusesBadCredentialsAndOK()
         {
-            Func<string, string, Func<Form, bool>> enter = (username, password) => form =>
-            {
-                if (form.GetType().Name != "AuthPopup")
-                    return false;
-                Host.Get<TextBox>(form, "txtUsername").Text = username;
-                Host.Get<TextBox>(form, "txtPassword").Text = password;
-                Host.Click(Host.Get<Button>(form, "btnOK"));
-                return true;
-            };
             Host.Run(() => Host.NewProps(new AddinHost(), new Channel()).ShowDialog(),
                 Host.On<UStreamProps>(form => Host.Click(Host.Get<Label>(form, "lblAuthorize"))),
-                enter("", "alice-pass"),
+                Host.SignIn("", "alice-pass"),
                 Host.Answer(Host.Text("msgUsernameEmpty")),
-                enter("alice", ""),
+                Host.SignIn("alice", ""),
                 Host.Answer(Host.Text("msgPasswordEmpty")),
-                enter("alice", "wrong"),
+                Host.SignIn("alice", "wrong"),
                 Host.Answer(Host.Text("msgInvalidCredentials")),
                 form => form.GetType().Name == "AuthPopup" && Close(form),
                 Host.On<UStreamProps>(form =>
@@ -221,30 +212,16 @@ namespace UStreamAddIn.Tests
         [Fact]
         public void WizardTestWithoutReadingsGoesBackToSignIn()
         {
-            Environment.SetEnvironmentVariable("HOST_UPLOAD_KBPS", "0");
-            var host = new AddinHost();
-            UStreamProps props = null;
-            try
-            {
-                Host.Run(() =>
+            var props = Host.AddWithWizard(new AddinHost(), "0",
+                Host.On<AutoSetup>(wizard => Host.Click(Host.Get<Button>(wizard, "btnAuth"))),
+                Host.SignIn("alice", "alice-pass"),
+                Host.Answer(Host.Text("lblBwTestFailed")),
+                Host.On<AutoSetup>(wizard =>
                 {
-                    host.MainForm = new Form();
-                    props = new UStreamProps(new ChannelPropsArgs { ShowWizardOnLoad = true, AddinHost = host, Channel = new Channel() });
-                },
-                    Host.On<AutoSetup>(wizard => Host.Click(Host.Get<Button>(wizard, "btnAuth"))),
-                    Host.SignIn("alice", "alice-pass"),
-                    Host.Answer(Host.Text("lblBwTestFailed")),
-                    Host.On<AutoSetup>(wizard =>
-                    {
-                        Assert.True(Host.Get<Panel>(wizard, "pnlStart").Visible);
-                        Assert.False(Host.Get<Panel>(wizard, "pnlDataRate").Visible);
-                        Host.Click(Host.Get<Button>(wizard, "btnSkipWizard"));
-                    }));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("HOST_UPLOAD_KBPS", null);
-            }
+                    Assert.True(Host.Get<Panel>(wizard, "pnlStart").Visible);
+                    Assert.False(Host.Get<Panel>(wizard, "pnlDataRate").Visible);
+                    Host.Click(Host.Get<Button>(wizard, "btnSkipWizard"));
+                }));
             Assert.Equal("alice", props.Channel.Username);
         }
 
