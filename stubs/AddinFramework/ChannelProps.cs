@@ -19,6 +19,7 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
         private static readonly Dictionary<string, ServiceProperties> Profiles = new Dictionary<string, ServiceProperties>();
 
         private Channel _channel;
+        private ResourceManager _texts;
         protected internal StreamAuth _oAuth;
         protected ServicePropertiesList _serviceProfiles;
         protected string _serviceName;
@@ -110,9 +111,14 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
 
         public string GetLocalizedText(string key, string defaultText)
         {
-            var assembly = GetType().Assembly;
-            var table = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".Strings.resources"));
-            var text = table == null ? null : new ResourceManager(table.Substring(0, table.Length - ".resources".Length), assembly).GetString(key);
+            if (_texts == null)
+            {
+                var assembly = GetType().Assembly;
+                var table = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(".Strings.resources"));
+                if (table != null)
+                    _texts = new ResourceManager(table.Substring(0, table.Length - ".resources".Length), assembly);
+            }
+            var text = _texts == null ? null : _texts.GetString(key);
             return text ?? defaultText;
         }
 
