@@ -121,6 +121,14 @@ namespace UStreamAddIn.Tests
             Assert.True(auth.IsAutoSelectLocation(new StartStreamArgs { Channel = new Channel() }));
             Assert.True(auth.IsAutoSelectLocation(new StartStreamArgs { Channel = new Channel { PreferredRtmpUrl = "rtmp://127.0.0.1/other" } }));
             Assert.False(auth.IsAutoSelectLocation(new StartStreamArgs { Channel = new Channel { PreferredRtmpUrl = url } }));
+
+            // A token the service rejects signs the user out and stops the stream.
+            ((OAuthUStream)auth).ApiInstance.BearerToken = "rejected-token";
+            var args = new StartStreamArgs { Channel = channel };
+            auth.OnAfterGetBestLocationAsync(ref args);
+            Assert.True(args.Cancel);
+            Assert.Equal(Host.Text("msgReauthorizeRequired"), args.Exception.Message);
+            Assert.False(((OAuthUStream)auth).HasSavedAuthentication);
         }
 
         [Fact]
