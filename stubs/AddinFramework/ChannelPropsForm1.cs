@@ -2,7 +2,6 @@
 // derives from. Its controls are laid out plainly; the add-in moves the ones it shows.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -103,7 +102,6 @@ namespace SplitMediaLabs.Xsplit.AddinFramework
             cboAudioBitrate.Text = Channel.ABitRate;
             FetchChannels();
             cboStreamChannel.Text = Channel.StreamChannel;
-            cboIngest.SelectedValue = Channel.PreferredRtmpUrl ?? "";
             programmaticChange = false;
         }
 
