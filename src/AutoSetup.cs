@@ -97,10 +97,16 @@ namespace UStreamAddIn
                 // The data-rate panel and then the form are sized from the bottom of the last
                 // placed control, so this layout must run in this order.
                 pnlDataRate.Height = (int)Math.Round(lnkTip.Bottom + (float)(3 * y1f));
+                int cancelOffset = btnCancel.Left - btnNext.Left;
                 this.Size = new Size(
                     (int)Math.Round(pnlDataRate.Right + (float)(23 * x1f)),
                     (int)Math.Round(pnlStart.Top + pnlDataRate.Height + (float)(67 * y1f))
                     );
+
+                // Mono moves an anchored control on a resize only while it is visible: the hidden
+                // Skip wizard and Cancel are put where anchoring puts them on .NET.
+                btnSkipWizard.Top = btnCancel.Top = btnBack.Top;
+                btnCancel.Left = btnNext.Left + cancelOffset;
             }
         }
 
@@ -1175,8 +1181,10 @@ namespace UStreamAddIn
             foreach (LinkLabel.Link o in lnk.Links)
             {
                 // The hovered link is found by reading LinkLabel.Link's non-public State property
-                // through reflection.
-                LinkState state = (LinkState)(t.GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o, null));
+                // through reflection, or Mono's non-public Hovered where there is no State.
+                var stateProperty = t.GetProperty("State", BindingFlags.Instance | BindingFlags.NonPublic);
+                LinkState state = stateProperty != null ? (LinkState)stateProperty.GetValue(o, null)
+                    : (bool)t.GetProperty("Hovered", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o, null) ? LinkState.Hover : LinkState.Normal;
                 if (state == LinkState.Hover) { l = o; break; }
             }
 
@@ -1184,7 +1192,7 @@ namespace UStreamAddIn
             {
                 rtb_LinkClicked(sender, new LinkLabelLinkClickedEventArgs(l, MouseButtons.Left));
             }
-            else { toolTip1.RemoveAll(); }
+            else { toolTip1.RemoveAll(); toolTip1.Hide(lnk); }
         }
 
         private void lnk_MouseEnter(object sender, EventArgs e)
@@ -1194,7 +1202,9 @@ namespace UStreamAddIn
 
         private void lnk_MouseLeave(object sender, EventArgs e)
         {
+            // Mono's RemoveAll leaves a tip that Show put up on screen; Hide takes it down.
             toolTip1.RemoveAll();
+            toolTip1.Hide((Control)sender);
         }
 
         private void lnkLogs_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -228,6 +228,8 @@ namespace UStreamAddIn.Tests
                 {
                     Assert.True(Host.Get<Panel>(wizard, "pnlStart").Visible);
                     Assert.False(Host.Get<Panel>(wizard, "pnlDataRate").Visible);
+                    Assert.True(wizard.ClientRectangle.Contains(Host.Get<Button>(wizard, "btnNext").Bounds));
+                    Assert.True(wizard.ClientRectangle.Contains(Host.Get<Button>(wizard, "btnSkipWizard").Bounds));
                     Host.Click(Host.Get<Button>(wizard, "btnSkipWizard"));
                 }));
             Assert.Equal("alice", props.Channel.Username);
@@ -249,6 +251,8 @@ namespace UStreamAddIn.Tests
                 {
                     if (!Host.Get<Button>(wizard, "btnRedoTest").Visible)
                         return false;
+                    Host.Raise(Host.Get<LinkLabel>(wizard, "lnkAutoBitrateResult"), "OnMouseEnter");
+                    Assert.True(wizard.ClientRectangle.Contains(Host.Get<Button>(wizard, "btnCancel").Bounds));
                     Host.Click(Host.Get<Button>(wizard, "btnCancel"));
                     return true;
                 }),
