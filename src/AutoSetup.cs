@@ -1192,7 +1192,7 @@ namespace UStreamAddIn
             {
                 rtb_LinkClicked(sender, new LinkLabelLinkClickedEventArgs(l, MouseButtons.Left));
             }
-            else { toolTip1.RemoveAll(); toolTip1.Hide(lnk); }
+            else { lnk_MouseLeave(sender, e); }
         }
 
         private void lnk_MouseEnter(object sender, EventArgs e)
