@@ -59,11 +59,6 @@ namespace SplitMediaLabs.Addin
             return null;
         }
 
-        public object CallFunction(string name, params object[] args)
-        {
-            return CallFunction2(name, args);
-        }
-
         public object CallFunction2(string name, params object[] args)
         {
             switch (name)
