@@ -81,12 +81,8 @@ namespace UStreamAddIn.Tests
         [Fact]
         public void VideoEncodingDialogSwitchesBframes()
         {
-            UStreamProps props = null;
-            Host.Run(() =>
-            {
-                props = Host.NewProps(new AddinHost(), new Channel());
-                props.ShowDialog();
-            },
+            var props = Host.NewProps(new AddinHost(), new Channel());
+            Host.Run(() => props.ShowDialog(),
                 Host.On<UStreamProps>(form => Host.Click(Host.Get<Button>(form, "btnConfigure"))),
                 Host.On<UStreamVideoEncodingConfig>(dialog =>
                 {

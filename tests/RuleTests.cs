@@ -238,12 +238,8 @@ namespace UStreamAddIn.Tests
         [Fact]
         public void CancelledWizardUndoesItsSignIn()
         {
-            UStreamProps props = null;
-            Host.Run(() =>
-            {
-                props = Host.NewProps(new AddinHost(), new Channel());
-                props.ShowDialog();
-            },
+            var props = Host.NewProps(new AddinHost(), new Channel());
+            Host.Run(() => props.ShowDialog(),
                 Host.On<UStreamProps>(form => Host.Click(Host.Get<Button>(form, "btnSetupWizard"))),
                 Host.On<AutoSetup>(wizard => Host.Click(Host.Get<Button>(wizard, "btnAuth"))),
                 Host.SignIn("bob", "bob-pass"),
