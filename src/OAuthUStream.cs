@@ -52,13 +52,14 @@ namespace UStreamAddIn
             {
                 if (_RPin == null)
                 {
-                    // A newly generated pin is not persisted here.
-                    _RPin = GetGlobalData<string>(ProfileKey.RPin) ?? GenerateRPin();
+                    // A newly generated pin is saved, so later starts reuse it.
+                    _RPin = GetGlobalData<string>(ProfileKey.RPin);
+                    if (_RPin == null)
+                        RPin = GenerateRPin();
                 }
                 return _RPin;
             }
-            // The setter ignores value and saves the cached field.
-            set { SetGlobalData(ProfileKey.RPin, _RPin); }
+            set { SetGlobalData(ProfileKey.RPin, _RPin = value); }
         }
 
         private static string GenerateRPin()
@@ -484,11 +485,10 @@ namespace UStreamAddIn
                     {
                         return success;
                     }
-                    else
-                        RefreshSelectedChannel();
+                    else if (!RefreshSelectedChannel())
+                        return success;
                 }
 
-                // If RefreshSelectedChannel fails, ActiveChannel is null and this line throws.
                 var streamResponse = ApiInstance.GetStreamKey(ActiveChannel.ChannelId);
                 success = !streamResponse.IsNullOrUnsuccessful();
 

@@ -34,9 +34,9 @@ namespace UStreamAddIn
                 {
                     if (this.codec == "2")
                     {
-                        this.cboQuality.Top = oldTop;
                         // Keeps the label's offset from the combo box after the combo moves.
                         this.lblQuality.Top = oldTop + (lblQuality.Top - cboQuality.Top);
+                        this.cboQuality.Top = oldTop;
                     }
                     else
                     {

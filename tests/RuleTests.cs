@@ -25,6 +25,11 @@ namespace UStreamAddIn.Tests
             {
                 return TryParseResponse<T>(s);
             }
+
+            public T Get<T>(string request) where T : IResponse
+            {
+                return SendGetRequest<T>(request);
+            }
         }
 
         private static string Viewers(string value)
@@ -122,6 +127,12 @@ namespace UStreamAddIn.Tests
             Assert.True(auth.IsAutoSelectLocation(new StartStreamArgs { Channel = new Channel { PreferredRtmpUrl = "rtmp://127.0.0.1/other" } }));
             Assert.False(auth.IsAutoSelectLocation(new StartStreamArgs { Channel = new Channel { PreferredRtmpUrl = url } }));
 
+            // A channel title the account no longer has fails instead of using the stored channel.
+            var title = auth.StreamChannel;
+            auth.StreamChannel = "Gone";
+            Assert.False(auth.GetRtmp(out url, out key));
+            auth.StreamChannel = title;
+
             // A token the service rejects signs the user out and stops the stream.
             ((OAuthUStream)auth).ApiInstance.BearerToken = "rejected-token";
             var args = new StartStreamArgs { Channel = channel };
@@ -215,6 +226,13 @@ namespace UStreamAddIn.Tests
             Assert.Equal("TryParseResponse: Invalid response string", Assert.Throws<ArgumentException>(() => api.Parse<Token>("{")).Message);
             Assert.Equal("TryParseResponse: Response string does not match type argument", Assert.Throws<ArgumentException>(() => api.Parse<Token>("null")).Message);
             Assert.Same(Error.InvalidToken, api.Parse<RChannel>("{\"error\":\"invalid_token\"}").ErrorValue);
+
+            // With no relative request the base address itself is asked, its query kept.
+            var baseUrl = Environment.GetEnvironmentVariable("USTREAM_API_URL");
+            Environment.SetEnvironmentVariable("USTREAM_API_URL", baseUrl + "?page=2");
+            var rootApi = new ParsingApi();
+            Environment.SetEnvironmentVariable("USTREAM_API_URL", baseUrl);
+            Assert.Equal("not_found", rootApi.Get<RChannel>(null).error);
         }
 
         [Fact]

@@ -147,12 +147,12 @@ namespace UStreamAddIn.ApiBase
             if (request == null)
             {
                 var uri = new Uri(client.BaseAddress);
-                // Skipped when there is no query, or when the path is only "/" (PathAndQuery
-                // equals "/" + Query, not Query, so in practice this guards an empty path).
+                // Skipped when there is no query; otherwise the request is the path with the query
+                // and the base address keeps only the scheme and host.
                 if (!String.IsNullOrEmpty(uri.Query) && uri.PathAndQuery != uri.Query)
                 {
-                    request = uri.PathAndQuery.Substring(0, uri.PathAndQuery.IndexOf(uri.Query));
-                    client.BaseAddress = client.BaseAddress.Substring(0, client.BaseAddress.IndexOf(request));
+                    request = uri.PathAndQuery;
+                    client.BaseAddress = uri.GetLeftPart(UriPartial.Authority);
                 }
             }
 
