@@ -963,7 +963,7 @@ namespace UStreamAddIn
         private const String HwChkKey = "hw_hk";
         private const String HwUnchkKey = "hw_unchk";
 
-        private void lvRecommended_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
+        private void lvwResolutions_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
             SolidBrush brush = new SolidBrush(e.Item.Selected ? _selColor : (_hovIndex == e.ItemIndex) ? _hovColor : lvwResolutions.BackColor);
 
@@ -1017,7 +1017,7 @@ namespace UStreamAddIn
             }
         }
 
-        private void lvRecommended_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
+        private void lvwResolutions_DrawColumnHeader(object sender, DrawListViewColumnHeaderEventArgs e)
         {
             Rectangle r = e.Bounds;
 
@@ -1077,7 +1077,7 @@ namespace UStreamAddIn
             lvwResolutions.Refresh();
         }
 
-        private void lvRecommended_SelectedIndexChanged(object sender, EventArgs e)
+        private void lvwResolutions_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (lvwResolutions.SelectedItems.Count == 0) return;
 
@@ -1113,7 +1113,7 @@ namespace UStreamAddIn
             TestBw();
         }
 
-        private void rtb_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lnk_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var c = (Control)sender;
             var pt = c.PointToClient(Cursor.Position);
@@ -1190,7 +1190,7 @@ namespace UStreamAddIn
 
             if (l != null)
             {
-                rtb_LinkClicked(sender, new LinkLabelLinkClickedEventArgs(l, MouseButtons.Left));
+                lnk_LinkClicked(sender, new LinkLabelLinkClickedEventArgs(l, MouseButtons.Left));
             }
             else { lnk_MouseLeave(sender, e); }
         }
@@ -1220,14 +1220,14 @@ namespace UStreamAddIn
                         UseShellExecute = true
                     };
 
-                    var pRunMode = new System.Diagnostics.Process();
+                    var process = new System.Diagnostics.Process();
                     try
                     {
-                        pRunMode.StartInfo = psi;
-                        pRunMode.Start();
+                        process.StartInfo = psi;
+                        process.Start();
                     }
                     catch { }
-                    finally { pRunMode.Close(); pRunMode.Dispose(); }
+                    finally { process.Close(); process.Dispose(); }
                 }
             }
             catch { }
@@ -1294,22 +1294,22 @@ namespace UStreamAddIn
             this.btnRedoTest.Click -= btnRedoTest_Click;
             neverShowAgain.CheckedChanged -= neverShowAgain_CheckedChanged;
             this.btnSkipWizard.Click -= btnSkipWizard_Click;
-            lvwResolutions.DrawColumnHeader -= lvRecommended_DrawColumnHeader;
-            lvwResolutions.DrawSubItem -= lvRecommended_DrawSubItem;
+            lvwResolutions.DrawColumnHeader -= lvwResolutions_DrawColumnHeader;
+            lvwResolutions.DrawSubItem -= lvwResolutions_DrawSubItem;
             lvwResolutions.MouseLeave -= lvwResolutions_MouseLeave;
             lvwResolutions.MouseMove -= lvwResolutions_MouseMove;
-            lvwResolutions.SelectedIndexChanged -= lvRecommended_SelectedIndexChanged;
+            lvwResolutions.SelectedIndexChanged -= lvwResolutions_SelectedIndexChanged;
             lnkAutoBitrateResult.MouseLeave -= lnk_MouseLeave;
-            lnkAutoBitrateResult.LinkClicked -= rtb_LinkClicked;
+            lnkAutoBitrateResult.LinkClicked -= lnk_LinkClicked;
             lnkAutoBitrateResult.MouseMove -= lnk_MouseMove;
             lnkAutoBitrateResult.MouseEnter -= lnk_MouseEnter;
             lnkAutoIngestResult.MouseLeave -= lnk_MouseLeave;
-            lnkAutoIngestResult.LinkClicked -= rtb_LinkClicked;
+            lnkAutoIngestResult.LinkClicked -= lnk_LinkClicked;
             lnkAutoIngestResult.MouseMove -= lnk_MouseMove;
             lnkAutoIngestResult.MouseEnter -= lnk_MouseEnter;
             lnkLogs.LinkClicked -= lnkLogs_LinkClicked;
             lnkTip.MouseLeave -= lnk_MouseLeave;
-            lnkTip.LinkClicked -= rtb_LinkClicked;
+            lnkTip.LinkClicked -= lnk_LinkClicked;
             lnkTip.MouseMove -= lnk_MouseMove;
             lnkTip.MouseEnter -= lnk_MouseEnter;
             txtUsername.Validating -= txtUsername_Validating;
@@ -1537,7 +1537,7 @@ namespace UStreamAddIn
     " for the chosen resolution.";
             this.lnkTip.VisitedLinkColor = System.Drawing.Color.LightSteelBlue;
             this.lnkTip.MouseLeave += new System.EventHandler(this.lnk_MouseLeave);
-            this.lnkTip.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.rtb_LinkClicked);
+            this.lnkTip.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnk_LinkClicked);
             this.lnkTip.MouseMove += new System.Windows.Forms.MouseEventHandler(this.lnk_MouseMove);
             this.lnkTip.MouseEnter += new System.EventHandler(this.lnk_MouseEnter);
             // 
@@ -1557,7 +1557,7 @@ namespace UStreamAddIn
             this.lnkAutoBitrateResult.UseCompatibleTextRendering = true;
             this.lnkAutoBitrateResult.VisitedLinkColor = System.Drawing.Color.LightSteelBlue;
             this.lnkAutoBitrateResult.MouseLeave += new System.EventHandler(this.lnk_MouseLeave);
-            this.lnkAutoBitrateResult.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.rtb_LinkClicked);
+            this.lnkAutoBitrateResult.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnk_LinkClicked);
             this.lnkAutoBitrateResult.MouseMove += new System.Windows.Forms.MouseEventHandler(this.lnk_MouseMove);
             this.lnkAutoBitrateResult.MouseEnter += new System.EventHandler(this.lnk_MouseEnter);
             // 
@@ -1577,7 +1577,7 @@ namespace UStreamAddIn
             this.lnkAutoIngestResult.UseCompatibleTextRendering = true;
             this.lnkAutoIngestResult.VisitedLinkColor = System.Drawing.Color.LightSteelBlue;
             this.lnkAutoIngestResult.MouseLeave += new System.EventHandler(this.lnk_MouseLeave);
-            this.lnkAutoIngestResult.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.rtb_LinkClicked);
+            this.lnkAutoIngestResult.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnk_LinkClicked);
             this.lnkAutoIngestResult.MouseMove += new System.Windows.Forms.MouseEventHandler(this.lnk_MouseMove);
             this.lnkAutoIngestResult.MouseEnter += new System.EventHandler(this.lnk_MouseEnter);
             // 
@@ -1650,10 +1650,10 @@ namespace UStreamAddIn
             this.lvwResolutions.TabIndex = 3;
             this.lvwResolutions.UseCompatibleStateImageBehavior = false;
             this.lvwResolutions.View = System.Windows.Forms.View.Details;
-            this.lvwResolutions.DrawColumnHeader += new System.Windows.Forms.DrawListViewColumnHeaderEventHandler(this.lvRecommended_DrawColumnHeader);
-            this.lvwResolutions.SelectedIndexChanged += new System.EventHandler(this.lvRecommended_SelectedIndexChanged);
+            this.lvwResolutions.DrawColumnHeader += new System.Windows.Forms.DrawListViewColumnHeaderEventHandler(this.lvwResolutions_DrawColumnHeader);
+            this.lvwResolutions.SelectedIndexChanged += new System.EventHandler(this.lvwResolutions_SelectedIndexChanged);
             this.lvwResolutions.MouseMove += new System.Windows.Forms.MouseEventHandler(this.lvwResolutions_MouseMove);
-            this.lvwResolutions.DrawSubItem += new System.Windows.Forms.DrawListViewSubItemEventHandler(this.lvRecommended_DrawSubItem);
+            this.lvwResolutions.DrawSubItem += new System.Windows.Forms.DrawListViewSubItemEventHandler(this.lvwResolutions_DrawSubItem);
             this.lvwResolutions.MouseLeave += new System.EventHandler(this.lvwResolutions_MouseLeave);
             // 
             // colResolution
