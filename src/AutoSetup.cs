@@ -78,29 +78,23 @@ namespace UStreamAddIn
 
             // Resize some controls within the list
             var w = (int)(Math.Ceiling((this.lvwResolutions.Width / 3f)) * ColumnWidthFactor);
-            var h = colResolution;
             {
-                var ww = lvwResolutions.Columns[1].Width = lvwResolutions.Columns[2].Width = w;
-                
-                h.Width = ww;
+                colResolution.Width = lvwResolutions.Columns[UploadColIdx].Width = lvwResolutions.Columns[HwColIdx].Width = w;
                 // List height is 25 for the header plus 24 per default resolution, scaled by DPI,
                 // so all rows fit with scrolling off.
                 lvwResolutions.Height = (int)Math.Round((25 + 24 * DefaultResolutions.Count) * y1f);
 
-                int yy;
-                var c = picLegendColor;
-
-                c.Top = lblLegendText.Top = yy = lnkLogs.Top = lvwResolutions.Bottom + (int)Math.Round(10f * y1f);
+                picLegendColor.Top = lblLegendText.Top = lnkLogs.Top = lvwResolutions.Bottom + (int)Math.Round(10f * y1f);
                 btnRedoTest.Top = lblLegendText.Top - (int)Math.Round(4f * y1f);
                 lnkTip.Top = btnRedoTest.Bottom + (int)Math.Round(6f * y1f);
 
                 // The data-rate panel and then the form are sized from the bottom of the last
                 // placed control, so this layout must run in this order.
-                pnlDataRate.Height = (int)Math.Round(lnkTip.Bottom + (float)(3 * y1f));
+                pnlDataRate.Height = (int)Math.Round(lnkTip.Bottom + 3 * y1f);
                 int cancelOffset = btnCancel.Left - btnNext.Left;
                 this.Size = new Size(
-                    (int)Math.Round(pnlDataRate.Right + (float)(23 * x1f)),
-                    (int)Math.Round(pnlStart.Top + pnlDataRate.Height + (float)(67 * y1f))
+                    (int)Math.Round(pnlDataRate.Right + 23 * x1f),
+                    (int)Math.Round(pnlStart.Top + pnlDataRate.Height + 67 * y1f)
                     );
 
                 // Mono moves an anchored control on a resize only while it is visible: the hidden
@@ -365,7 +359,7 @@ namespace UStreamAddIn
 
                 // We will apply some sizing adjustments to our liking ...
                 speedBar.ClientSize = new Size((int)(400 * x1f), (int)(70 * y1f));
-                speedBar.Left = (int)((pnlDataRate.Width - speedBar.Width) / 2);
+                speedBar.Left = (pnlDataRate.Width - speedBar.Width) / 2;
                 // Load the progress bar page from the add-in resources.
                 speedBar.Url = speedBar.DoResourceFileCheck(base.GetType().Assembly, null, "speed-bar.html");
             }
@@ -661,7 +655,7 @@ namespace UStreamAddIn
 
             // The suggested rate is lowered by 100 kbps as headroom, but never below
             // MinimumMaxrate; for example 1500 gives 1400, while 250 gives 200.
-            _dataRate = Math.Max(e.SuggestedMaxRate - 100, (int)MinimumMaxrate);
+            _dataRate = Math.Max(e.SuggestedMaxRate - MaxrateAllowance, MinimumMaxrate);
             lnkAutoBitrateResult.Text = String.Format(ParentProps.GetLocalizedText(StringKey.fmtAutoBitrateResult), _dataRate);
 
             lnkAutoBitrateResult.Links.Clear();
@@ -967,13 +961,12 @@ namespace UStreamAddIn
         {
             SolidBrush brush = new SolidBrush(e.Item.Selected ? _selColor : (_hovIndex == e.ItemIndex) ? _hovColor : lvwResolutions.BackColor);
 
-            var r2 = e.Bounds;
-            e.Graphics.FillRectangle(brush, r2);
+            e.Graphics.FillRectangle(brush, e.Bounds);
 
             brush.Dispose();
 
             // draw icon if needed ...
-            if (e.ColumnIndex == 0 && _maxResIndex == e.ItemIndex)
+            if (e.ColumnIndex == ResColIdx && _maxResIndex == e.ItemIndex)
             {
                 Image icon = UStreamAddIn.Properties.Resources.img_icon;
                 var r = e.Bounds;
@@ -992,7 +985,7 @@ namespace UStreamAddIn
             e.DrawText(TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
 
             // draw checkmarks if needed ...
-            if (e.ColumnIndex == 1 || e.ColumnIndex == 2)
+            if (e.ColumnIndex == UploadColIdx || e.ColumnIndex == HwColIdx)
             {
                 Image img;
                 switch (e.SubItem.Text)
