@@ -201,7 +201,7 @@ namespace UStreamAddIn
             Channel.Username = OAuth.Username;
             // The password is set to a fixed "0" because the account is linked through OAuth, not
             // a typed password.
-            Channel.Password = "0";
+            Channel.Password = Constants.NULL_PLACEHOLDER;
 
             // use our own response
             System.Collections.Generic.IDictionary<string, string> resp;
@@ -918,7 +918,7 @@ namespace UStreamAddIn
             {
                 Channel.ServiceName = ServiceName;
                 Channel.Username = txtUsername.Text.Trim();
-                Channel.Password = "0";
+                Channel.Password = Constants.NULL_PLACEHOLDER;
             }
         }
 

@@ -246,7 +246,7 @@ namespace UStreamAddIn
             {
                 // The hidden username and password boxes are set to "0" so that the base form's
                 // required-field checks can pass. The real credential is the OAuth token.
-                txtUsername.Text = "0";
+                txtUsername.Text = Constants.NULL_PLACEHOLDER;
                 txtAccount.Text = GetLocalizedText(StringKey.lblClickAuthorize);
                 lblAuthorize.Text = GetLocalizedText(StringKey.lblAuthorize);
             }
@@ -317,7 +317,7 @@ namespace UStreamAddIn
         {
             // The password box is hidden; a placeholder value lets the base validation accept the
             // form.
-            txtPassword.Text = "0";
+            txtPassword.Text = Constants.NULL_PLACEHOLDER;
         }
 
 

@@ -4,7 +4,7 @@ namespace UStreamAddIn
 {
     partial class UStreamVideoEncodingConfig
     {
-        private static readonly System.Text.RegularExpressions.Regex regexNoCaseBframesParam = new System.Text.RegularExpressions.Regex(@"&ex:b-frames:0", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        private static readonly System.Text.RegularExpressions.Regex regexNoCaseBframesParam = new System.Text.RegularExpressions.Regex(Constants.VENC_PARAM_NO_BFRAMES, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         /// <summary>
         /// Required designer variable.
         /// </summary>
@@ -239,7 +239,7 @@ namespace UStreamAddIn
                 var remove = hasExcludeBframesParam();
                 if (insert && !remove)
                 {
-                    this.ActiveExtraParamsSource = this.ActiveExtraParamsSource.Insert(0, "&ex:b-frames:0");
+                    this.ActiveExtraParamsSource = this.ActiveExtraParamsSource.Insert(0, Constants.VENC_PARAM_NO_BFRAMES);
 
                 }
                 else if (!insert && remove)
